@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Evvatra.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CameraViewiOS : ContentPage
+    {
+        /// <summary>
+        /// The page code sets no BindingContext, so the Timer, CarNumberText and StartScanCommand
+        /// bindings stay empty until one is assigned.
+        /// </summary>
+        public CameraViewiOS()
+        {
+            InitializeComponent();
+        }
+    }
+}

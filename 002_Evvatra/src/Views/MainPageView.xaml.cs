@@ -1,0 +1,64 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Evvatra.Interfaces;
+using Evvatra.Views;
+using XLabs.Ioc;
+using System;
+using Evvatra.Helpers;
+using SkiaSharp;
+using Evvatra.Model;
+using Plugin.InAppBilling;
+using Xamarin.Forms.Maps;
+using Com.OneSignal;
+using System.Collections.Generic;
+using Evvatra.CustomElements;
+
+namespace Evvatra.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MainPageView : TabbedPage
+    {
+        public MainPageView()
+        {
+            InitializeComponent();
+            Resolver.Resolve<IContainer>().Register<MainPageView>(this);
+
+            // Seed with the starting tab so the first switch records it.
+            lastPage = CurrentPage;
+            CurrentPageChanged += MainPageView_CurrentPageChanged;
+        }
+        Page lastPage;
+        Stack<Page> pages = new Stack<Page>();
+        bool popHistory = false;
+        void MainPageView_CurrentPageChanged(object sender, EventArgs e)
+        {
+            if (CurrentPage == null) return;
+            if (!popHistory)
+            {
+                pages.Push(lastPage);
+            }
+            lastPage = CurrentPage;
+            this.Title = CurrentPage.Title;
+        }
+        protected override bool OnBackButtonPressed()
+        {
+            try
+            {
+                if (pages.Count > 0)
+                {
+                    // Setting CurrentPage raises CurrentPageChanged, and the flag stops the
+                    // handler from pushing the tab being left, so going back never re-adds it to
+                    // the history.
+                    popHistory = true;
+                    CurrentPage = pages.Pop();
+                    popHistory = false;
+                    return true;
+                }
+            }
+            catch { }
+
+            // With an empty history, default handling leaves the page.
+            return base.OnBackButtonPressed();
+        }
+    }
+}
