@@ -16,7 +16,7 @@ using Plugin.DeviceInfo;
 
 namespace Evvatra
 {
-    public class App : Application
+    public class App : Xamarin.Forms.Application
     {
         public static double ScreenHeight;
         public static double ScreenWidth;

@@ -7,7 +7,6 @@ using Evvatra.Interfaces;
 using Evvatra.Models;
 using SkiaSharp;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using Plugin.Media.Abstractions;
 using Evvatra.Services;
 using Plugin.DeviceInfo;
 

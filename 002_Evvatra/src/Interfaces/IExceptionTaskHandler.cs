@@ -10,6 +10,6 @@ namespace Evvatra.Interfaces
         /// Runs an HTTP call, with flags deciding whether a failure shows a message or the login
         /// view; retryAction is passed in for a retry.
         /// </summary>
-        Task<HttpResponseMessage> ExecuteInExceptionWrapper(Func<Task<HttpResponseMessage>> task, Action retryAction, bool showMessage, bool showLoginView);
+        Task<HttpResponseMessage> ExecuteInExceptionWrapper(Func<Task<HttpResponseMessage>> task, Action retryAction = null, bool showMessage = true, bool showLoginOnFail = true);
     }
 }

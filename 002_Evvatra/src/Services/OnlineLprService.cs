@@ -4,11 +4,9 @@ using Evvatra.Interfaces;
 using Evvatra.Data;
 using Evvatra.Infrastructure;
 using XLabs.Ioc;
-using XLabs.Platform.Services;
 using Xamarin.Forms;
 using System;
 using System.Threading.Tasks;
-using Plugin.Clipboard.Abstractions;
 using Plugin.Clipboard;
 using System.Text;
 using Newtonsoft.Json;
@@ -23,7 +21,7 @@ namespace Evvatra.Services
 	public class OnlineLprService : IOnlineLprService
 	{
 		private readonly HttpClient client = new HttpClient();
-		private const string serviceUrl = "https://lpr.midanex.example/Service/api";
+		private readonly string serviceUrl = Environment.GetEnvironmentVariable("EVVATRA_SERVICE_URL") ?? "https://lpr.midanex.example/Service/api";
 		private readonly ISettings settings;
 		private readonly IExceptionTaskHandler exceptionTaskHandler;
 		private readonly INavigation navigation;

@@ -6,7 +6,6 @@ using Com.OneSignal;
 using Com.OneSignal.Abstractions;
 using Evvatra.Interfaces;
 using Evvatra.Models;
-using Evvatra.Properties;
 using XLabs.Ioc;
 
 namespace Evvatra.Services

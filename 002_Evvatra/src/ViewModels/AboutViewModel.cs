@@ -1,5 +1,4 @@
 using System;
-using PCLCrypto;
 using Xamarin.Forms;
 using Evvatra.Views;
 using Evvatra.Infrastructure;

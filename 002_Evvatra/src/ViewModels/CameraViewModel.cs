@@ -15,17 +15,14 @@ using Newtonsoft.Json;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using Plugin.InAppBilling;
-using Plugin.Media.Abstractions;
 using Tesseract;
 using Xamarin.Forms;
 using XLabs.Ioc;
 using Evvatra.Data;
 using Evvatra.Infrastructure;
-using Evvatra.Infrastructure.Interfaces;
 using Evvatra.Interfaces;
 using static Evvatra.Infrastructure.Renderers.OcrRenderView;
 using Evvatra.Views;
-using XLabs.Platform.Services.Geolocation;
 using Evvatra.Services;
 using Evvatra.Models;
 using Position = Plugin.Geolocator.Abstractions.Position;
@@ -884,7 +881,7 @@ namespace Evvatra.ViewModels
 
                             var json = JsonConvert.SerializeObject(myobj);
                             var authHeader = System.Text.Encoding.UTF8.GetBytes("<username>:<password>");
-                            var request = new HttpRequestMessage(HttpMethod.Post, "https://mail-relay.example/lpr/lprmail.php") { Content = new StringContent(json, Encoding.UTF8, "application/json") };
+                            var request = new HttpRequestMessage(HttpMethod.Post, Environment.GetEnvironmentVariable("EVVATRA_MAIL_URL") ?? "https://mail-relay.example/lpr/lprmail.php") { Content = new StringContent(json, Encoding.UTF8, "application/json") };
                             request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(authHeader));
                             // ConfigureAwait(false) lets the continuation run off the captured
                             // context. No UI is touched after these posts.

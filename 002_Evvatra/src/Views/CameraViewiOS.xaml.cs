@@ -7,8 +7,9 @@ namespace Evvatra.Views
     public partial class CameraViewiOS : ContentPage
     {
         /// <summary>
-        /// The page code sets no BindingContext, so the Timer, CarNumberText and StartScanCommand
-        /// bindings stay empty until one is assigned.
+        /// Loads the scanner layout: camera picture, then timer, plate number and country code
+        /// labels, the scan button and the ad strip. The page code sets no BindingContext, so the
+        /// Timer, CarNumberText and StartScanCommand bindings stay empty until one is assigned.
         /// </summary>
         public CameraViewiOS()
         {

@@ -1,17 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Evvatra.Interfaces;
-using Evvatra.Views;
 using XLabs.Ioc;
 using System;
-using Evvatra.Helpers;
-using SkiaSharp;
-using Evvatra.Model;
-using Plugin.InAppBilling;
-using Xamarin.Forms.Maps;
-using Com.OneSignal;
 using System.Collections.Generic;
-using Evvatra.CustomElements;
 
 namespace Evvatra.Views
 {
