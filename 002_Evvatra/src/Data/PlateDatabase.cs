@@ -78,6 +78,26 @@ namespace Evvatra.Data
                 NewPlateArrived?.Invoke(plate);
         }
 
+        /// <summary>
+        /// Stores the sighting under the plate with this value, inserting that plate first when
+        /// none has it (without NewPlateArrived: the sighting is already listed).
+        /// </summary>
+        public void MoveLocation(Location location, string value)
+        {
+            lock (locker)
+            {
+                var plate = database.Table<Plate>().Where(p => p.Value == value).FirstOrDefault();
+                if (plate == null)
+                {
+                    plate = new Plate { Value = value };
+                    database.Insert(plate);
+                }
+
+                location.PlateId = plate.ID;
+                database.Update(location);
+            }
+        }
+
         public void DeleteLocation(Location location)
         {
             lock (locker)

@@ -86,7 +86,8 @@ namespace Evvatra.Services
 
         public bool History
         {
-            get => true;
+            get =>
+                Application.Current.Properties.ContainsKey(nameof(History)) ? (bool)Application.Current.Properties[nameof(History)] : true;
             set
             {
                 Application.Current.Properties[nameof(History)] = value;

@@ -303,6 +303,8 @@ namespace Evvatra.ViewModels
 
         protected override async void OnBackCommandExecuted() {
             this.Clear();
+            // The setters only set the values; Close writes them (flash, texts, switches turned off).
+            await this.settings.SaveSettings();
         }
 
         private async Task<bool> CheckPayment(string productId) {

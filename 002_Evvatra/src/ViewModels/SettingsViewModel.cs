@@ -297,6 +297,11 @@ namespace Evvatra.ViewModels
 
 		public IEnumerable<Country> Countries { get { return _countries;} }
 
+		/// <summary>
+		/// The page header: the selected country's flag, raised again whenever SelectedCountry changes.
+		/// </summary>
+		public string Description => _selectedCountry?.Flag;
+
 		public Country SelectedCountry
 		{
 			get { return _selectedCountry; }
@@ -307,6 +312,7 @@ namespace Evvatra.ViewModels
 					return;
 				_selectedCountry = value;
 				OnPropertyChanged("SelectedCountry");
+				OnPropertyChanged("Description");
 				// value.Description is dereferenced without a check, so assigning null throws
 				// after the field has already been set to null and the change has been raised.
 				_settings.Country = value.Description;
