@@ -16,17 +16,8 @@ namespace Java.Interop
         /// </summary>
         public static void RegisterPackages(string[] packages, Converter<string, Type>[] lookups)
         {
-            if (packages == null)
-                throw new ArgumentNullException(nameof(packages));
-            if (lookups == null)
-                throw new ArgumentNullException(nameof(lookups));
-            if (packages.Length != lookups.Length)
-                throw new ArgumentException("packages and lookups must have the same length.", nameof(lookups));
-
             lock (packageLookup) {
                 for (int i = 0; i < packages.Length; i++) {
-                    if (packages[i] == null || lookups[i] == null)
-                        throw new ArgumentException($"Entry {i} has a null package or lookup.");
                     if (!packageLookup.TryGetValue(packages[i], out var list))
                         packageLookup.Add(packages[i], list = new List<Converter<string, Type>>());
                     list.Add(lookups[i]);
@@ -35,41 +26,11 @@ namespace Java.Interop
         }
 
         /// <summary>
-        /// Resolves a JNI class name (e.g. "org/tensorflow/Output") through the converters registered
-        /// for its package; null when none is registered or none knows the class.
-        /// </summary>
-        public static Type GetJavaToManagedType(string className)
-        {
-            if (className == null)
-                throw new ArgumentNullException(nameof(className));
-            int slash = className.LastIndexOf('/');
-            string package = slash < 0 ? "" : className.Substring(0, slash);
-
-            Converter<string, Type>[] lookups;
-            lock (packageLookup) {
-                if (!packageLookup.TryGetValue(package, out var list))
-                    return null;
-                lookups = list.ToArray();
-            }
-            foreach (var lookup in lookups) {
-                var type = lookup(className);
-                if (type != null)
-                    return type;
-            }
-            return null;
-        }
-
-        /// <summary>
         /// Finds javaType in mappings, an array of "javaType:ManagedTypeName, Assembly" entries sorted
         /// by javaType (ordinal), by binary search. Returns the part after the ':' or null.
         /// </summary>
         public static string LookupTypeMapping(string[] mappings, string javaType)
         {
-            if (mappings == null)
-                throw new ArgumentNullException(nameof(mappings));
-            if (javaType == null)
-                throw new ArgumentNullException(nameof(javaType));
-
             int lo = 0, hi = mappings.Length - 1;
             while (lo <= hi) {
                 int mid = lo + (hi - lo) / 2;
