@@ -59,6 +59,16 @@ namespace Evvatra.Tests
 
         public void Dispose() => session.Dispose();
 
+        /// <summary>Starts the app on a camera showing these plates (at 52.5, 13.4) and scans them through Scan → Start.</summary>
+        public static TestApp Scanned(string data, params string[] plates)
+        {
+            var app = new TestApp(new HostOptions { Data = data, Camera = Frames(plates), Position = new Plugin.Geolocator.Abstractions.Position(52.5, 13.4) });
+            app.Do("tap Scan", "tap Start");
+            app.WaitFor(plates.Last());
+            app.Do("tap Stop", "tap Close");
+            return app;
+        }
+
         public static string NewFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), "evvatra-tests", Guid.NewGuid().ToString("N"));

@@ -1,3 +1,4 @@
+using Evvatra.Interfaces;
 using Evvatra.ViewModels;
 using XLabs.Ioc;
 using Xamarin.Forms;
@@ -15,6 +16,7 @@ namespace Evvatra.Views
 			// Set after InitializeComponent; the view model comes from the XLabs resolver, so it
 			// must be registered there first.
 			BindingContext = Resolver.Resolve<CarNumberListViewModel>();
+			Resolver.Resolve<IContainer>().Register<CarNumberList>(this);
 		}
 	}
 }
