@@ -28,9 +28,11 @@ namespace Evvatra.Host
                 return bitmap == null ? null : ToJpeg(bitmap);
         }
 
+        /// <summary>In colour as a camera's frames are (a grey image would decode to one byte per pixel).</summary>
         public static byte[] ToJpeg(SKBitmap bitmap)
         {
-            using (var data = bitmap.Encode(SKEncodedImageFormat.Jpeg, 95))
+            using (var colour = bitmap.Copy(SKImageInfo.PlatformColorType))
+            using (var data = colour.Encode(SKEncodedImageFormat.Jpeg, 95))
                 return data.ToArray();
         }
 

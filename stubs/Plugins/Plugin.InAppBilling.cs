@@ -20,10 +20,24 @@ namespace Plugin.InAppBilling
 
     public class InAppBilling
     {
-        /// <summary>Only a test sets this; no start, setting or host option does.</summary>
-        public static bool AnswerPaidForTests { get; set; }
+        static readonly List<InAppBillingPurchase> purchases = new List<InAppBillingPurchase>();
+        static bool answerPaid;
 
-        readonly List<InAppBillingPurchase> purchases = new List<InAppBillingPurchase>();
+        /// <summary>
+        /// Only a test sets this; no start, setting or host option does. Set back to false, the
+        /// store also forgets what was bought meanwhile.
+        /// </summary>
+        public static bool AnswerPaidForTests
+        {
+            get => answerPaid;
+            set
+            {
+                answerPaid = value;
+                if (!value)
+                    lock (purchases)
+                        purchases.Clear();
+            }
+        }
 
         public Task<bool> ConnectAsync(bool enablePendingPurchases = true) => Task.FromResult(true);
 
@@ -37,7 +51,7 @@ namespace Plugin.InAppBilling
 
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType)
         {
-            if (!AnswerPaidForTests)
+            if (!answerPaid)
                 return Task.FromResult<InAppBillingPurchase>(null);
 
             var purchase = new InAppBillingPurchase { ProductId = productId, PurchaseToken = System.Guid.NewGuid().ToString(), State = PurchaseState.Purchased };
