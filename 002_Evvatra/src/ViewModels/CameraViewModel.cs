@@ -850,11 +850,11 @@ namespace Evvatra.ViewModels
                         {
                             if (Resolver.Resolve<ICallbackService>().IsXML)
                             {
-                                CrossClipboard.Current.SetText(String.Format("<?xml version=\"1.0\" encoding=\"UTF - 8\" ?><data><plate>{0}</plate><image>{1}</image><location>{2}|{3}</location></data>", plate, Convert.ToBase64String(location.ImageSource), location.Latitude, location.Longitude));
+                                CrossClipboard.Current.SetText(String.Format("<?xml version=\"1.0\" encoding=\"UTF-8\" ?><data><plate>{0}</plate><image>{1}</image><location>{2}|{3}</location></data>", plate, Convert.ToBase64String(location.ImageSource), location.Latitude, location.Longitude));
                             }
                             else if (Resolver.Resolve<ICallbackService>().IsFileXML)
                             {
-                                Resolver.Resolve<IDeviceService>().SaveXMLFile(plate + "_" + DateTime.Now.Ticks.ToString() + ".txt", String.Format("<?xml version=\"1.0\" encoding=\"UTF - 8\" ?><data><plate>{0}</plate><image>{1}</image><location>{2}|{3}</location></data>", plate, Convert.ToBase64String(location.ImageSource), location.Latitude, location.Longitude));
+                                Resolver.Resolve<IDeviceService>().SaveXMLFile(plate + "_" + DateTime.Now.Ticks.ToString() + ".txt", String.Format("<?xml version=\"1.0\" encoding=\"UTF-8\" ?><data><plate>{0}</plate><image>{1}</image><location>{2}|{3}</location></data>", plate, Convert.ToBase64String(location.ImageSource), location.Latitude, location.Longitude));
                             }
                         }
                         else if (settings.CopyToClipboard)
