@@ -25,14 +25,15 @@ namespace Evvatra.Services
             return answer.Task;
         }
 
+        /// <summary>A single button is the alert's cancel button, as Page.DisplayAlert requires one.</summary>
         public Task<bool> DisplayAlertAsync(string title, string message, string accept)
         {
-            return DisplayAlertAsync(title, message, accept, null);
+            return DisplayAlertAsync(title, message, null, accept);
         }
 
         public Task<bool> DisplayAlertAsync(string title, string message, bool hasCancel)
         {
-            return DisplayAlertAsync(title, message, "OK", hasCancel ? "Cancel" : null);
+            return hasCancel ? DisplayAlertAsync(title, message, "OK", "Cancel") : DisplayAlertAsync(title, message, "OK");
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Evvatra.ViewModels
         readonly CameraViewModel cameraViewModel;
         readonly ISettings settings;
         Command startScanCommand;
-        bool isStreaming;
+        volatile IStreamService streamService;
 
         public StreamViewModel(CameraViewModel cameraViewModel, ISettings settings)
         {
@@ -58,8 +58,8 @@ namespace Evvatra.ViewModels
         }
 
         /// <summary>
-        /// Toggles the camera view model's scanning. When it starts, the stream's frames are fed
-        /// on a background task; when it stops, the stream is stopped.
+        /// Toggles the camera view model's scanning. When it starts, a stream is opened and its
+        /// frames are fed on a background task; when it stops, that stream is stopped.
         /// </summary>
         public Command StartScanCommand => startScanCommand ?? (startScanCommand = new Command(() =>
         {
@@ -67,8 +67,8 @@ namespace Evvatra.ViewModels
 
             if (cameraViewModel.CommandText == "Stop")
             {
-                isStreaming = true;
-                Task.Run(FeedFrames);
+                var stream = streamService = Resolver.Resolve<IStreamService>();
+                Task.Run(() => FeedFrames(stream));
             }
             else
             {
@@ -77,18 +77,17 @@ namespace Evvatra.ViewModels
         }));
 
         /// <summary>
-        /// Takes the stream's frames one by one while scanning and hands each cropped JPEG to
+        /// Takes the stream's frames one by one until it is stopped and hands each cropped JPEG to
         /// ICameraService.ProcessVideoFrame, from which the camera view model's scan loop reads it.
         /// </summary>
-        async Task FeedFrames()
+        async Task FeedFrames(IStreamService stream)
         {
-            var streamService = Resolver.Resolve<IStreamService>();
             var cameraService = Resolver.Resolve<ICameraService>();
-            streamService.SaveCameraControlSize(ActualCameraWidth, ActualCameraHeight);
+            stream.SaveCameraControlSize(ActualCameraWidth, ActualCameraHeight);
 
-            while (isStreaming)
+            while (stream == streamService)
             {
-                var frame = streamService.GetOriginalCroppedFrame();
+                var frame = stream.GetOriginalCroppedFrame();
 
                 // Without a frame the stream is asked again after a pause rather than at once.
                 if (frame == null)
@@ -97,15 +96,16 @@ namespace Evvatra.ViewModels
                     continue;
                 }
 
-                streamService.ClearCroppedFrame();
+                stream.ClearCroppedFrame();
                 cameraService.ProcessVideoFrame(frame.Item1);
             }
         }
 
+        /// <summary>Stops the open stream, if scanning opened one; its feeder then ends.</summary>
         void StopStream()
         {
-            isStreaming = false;
-            Resolver.Resolve<IStreamService>().Stop();
+            streamService?.Stop();
+            streamService = null;
         }
 
         /// <summary>Close: scanning and the stream stop before the page is popped.</summary>
@@ -113,10 +113,10 @@ namespace Evvatra.ViewModels
         {
             base.OnBackCommandExecuted();
 
-            cameraViewModel.CloseOnBackKey();
-            StopStream();
+            CloseOnBackKey();
         }
 
+        /// <summary>The back key: scanning and the stream stop.</summary>
         public void CloseOnBackKey()
         {
             cameraViewModel.CloseOnBackKey();
