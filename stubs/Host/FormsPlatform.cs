@@ -42,7 +42,9 @@ namespace Evvatra.Host
         public void Enqueue(Action action)
         {
             Interlocked.Exchange(ref lastActivity, Environment.TickCount64);
-            queue.Add(action);
+            // Work that arrives after the app was closed is dropped, as a closed app's would be.
+            if (!queue.IsAddingCompleted)
+                queue.TryAdd(action);
         }
 
         /// <summary>Runs the action on the main thread and waits for it.</summary>

@@ -95,7 +95,9 @@ namespace Evvatra.ViewModels
                     // it.
                     lastToken = this._settings.Token;
 
-                    await this._lprService.ShowLoginView(null);
+                    // Only Advanced settings listens for "LoggedIn", so a login from here loads
+                    // the online lists itself.
+                    await this._lprService.ShowLoginView(async () => await this._lprService.InitOnlineLprData());
                 }));
             }
         }
