@@ -18,7 +18,6 @@ namespace Evvatra.Tests
 
         public TestApp(HostOptions options)
         {
-            Options = options;
             session = new HostSession(line => { lock (output) output.Add(line); });
             Screen = session.Start(options);
         }
@@ -27,7 +26,6 @@ namespace Evvatra.Tests
         {
         }
 
-        public HostOptions Options { get; }
         public string Screen { get; private set; }
 
         /// <summary>The event lines ("> ...") printed so far.</summary>

@@ -61,9 +61,6 @@ namespace Evvatra.Host
             files = new ConcurrentQueue<string>(folder == null ? new string[0] : Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal));
         }
 
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
         public Task<byte[]> GetFrame() => Task.FromResult(GetOriginalCroppedFrame()?.Item1);
 
         public void PlaySound() => HostEvents.Raise("sound: scan");
@@ -108,8 +105,6 @@ namespace Evvatra.Host
 
         public void SaveCameraControlSize(int width, int height)
         {
-            Width = width;
-            Height = height;
         }
     }
 
