@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using Plugin.InAppBilling;
+using SQLite;
 using Xunit;
 
 namespace Evvatra.Tests
@@ -45,6 +47,17 @@ namespace Evvatra.Tests
         }
 
         [Fact]
+        public void AKnownPlateSeenAgainAfterTheIntervalIsListedAtOnce()
+        {
+            var data = TestApp.NewFolder();
+            TestApp.Scanned(data, "ABC1234").Dispose();
+            using (var database = new SQLiteConnection(Path.Combine(data, "Plates.db3")))
+                database.Execute("UPDATE Location SET DateUTC = ?", DateTime.UtcNow.AddMinutes(-2));
+            using (var app = TestApp.Scanned(data, "ABC1234"))
+                Assert.Contains("2 plates", app.Do("tab History"));
+        }
+
+        [Fact]
         public void ExportIsRefusedUnpaidAndOncePaidWritesTheRowsShown()
         {
             var data = TestApp.NewFolder();
@@ -73,13 +86,16 @@ namespace Evvatra.Tests
         }
 
         [Fact]
-        public void HistorySwitchOffRemovesTheHistoryTab()
+        public void HistorySwitchOffRemovesTheHistoryTabAlsoAtTheNextStart()
         {
-            using (var app = new TestApp())
+            var data = TestApp.NewFolder();
+            using (var app = new TestApp(data))
             {
                 app.Do("tab Settings", "toggle History");
                 Assert.Contains("[tabs: Scan | *Settings]", app.Screen);
             }
+            using (var app = new TestApp(data))
+                Assert.Contains("[tabs: *Scan | Settings]", app.Screen);
         }
     }
 }

@@ -44,6 +44,7 @@ namespace Evvatra.Tests
 
                 screen = app.Do($"type {LineOf(app.Screen, "entry")} xyz999", "tap Save");
                 Assert.Contains("\"XYZ999\"", screen);
+                Assert.Contains("[XYZ999]", screen);
                 Assert.DoesNotContain("button \"Save\"", screen);
                 Assert.Contains("row    \"XYZ999\"", app.Do("back"));
             }

@@ -93,7 +93,7 @@ namespace Evvatra.Tests
                 var stored = database.GetItem("ABC1234");
                 Assert.Equal(new[] { now.AddSeconds(-60), now }, stored.Locations.Select(l => l.DateUTC).OrderBy(d => d));
                 Assert.All(stored.Locations, l => Assert.Equal(stored.ID, l.PlateId));
-                Assert.Equal(new[] { "ABC1234" }, arrived);
+                Assert.Equal(new[] { "ABC1234", "ABC1234" }, arrived);
             }
         }
     }

@@ -58,7 +58,10 @@ namespace Evvatra.Data
             }
         }
 
-        /// <summary>A new plate is inserted with its Locations; an existing one gets its new Locations.</summary>
+        /// <summary>
+        /// A new plate is inserted with its Locations; an existing one gets its new Locations.
+        /// Either way NewPlateArrived hands the list the saved sighting.
+        /// </summary>
         public void SaveItem(Plate plate)
         {
             bool isNew = plate.ID == 0;
@@ -74,8 +77,7 @@ namespace Evvatra.Data
                     }
             }
 
-            if (isNew)
-                NewPlateArrived?.Invoke(plate);
+            NewPlateArrived?.Invoke(plate);
         }
 
         /// <summary>

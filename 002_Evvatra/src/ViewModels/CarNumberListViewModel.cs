@@ -401,8 +401,8 @@ namespace Evvatra.ViewModels
 
         void OnNewPlateArrived(Plate newPlate)
         {
-            // Only the first location of a new plate is added, and only to the full list; the
-            // filtered list updates on the next FilterPlates call.
+            // The first location of a saved plate (its new sighting) is added, and only to the
+            // full list; the filtered list updates on the next FilterPlates call.
             plates.Add(new PositionViewModel(newPlate.Locations.FirstOrDefault(), newPlate.Value));
         }
 

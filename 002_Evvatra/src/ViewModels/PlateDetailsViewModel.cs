@@ -95,6 +95,8 @@ namespace Evvatra.ViewModels
                     var value = plate.Trim().ToUpperInvariant();
                     Resolver.Resolve<PlateDatabase>().MoveLocation(position.Location, value);
                     position.Text = value;
+                    foreach (var pin in Map.Pins)
+                        pin.Label = value;
 
                     plate = value;
                     OnPropertyChanged(nameof(Plate));

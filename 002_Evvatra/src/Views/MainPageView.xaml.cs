@@ -14,6 +14,9 @@ namespace Evvatra.Views
         {
             InitializeComponent();
             Resolver.Resolve<IContainer>().Register<MainPageView>(this);
+            // With History off the list stays out until History is turned on and the app restarted.
+            if (!Resolver.Resolve<ISettings>().History)
+                Children.Remove(Resolver.Resolve<CarNumberList>());
 
             // Seed with the starting tab so the first switch records it.
             lastPage = CurrentPage;
