@@ -74,10 +74,9 @@ namespace Evvatra.Tests
                 Until(app, () => lists.Blacklist.Content == "ABC1234");
                 Assert.Equal("boss-push", lists.Blacklist.PuhId);
                 Assert.Contains("== Settings", app.Screen);
-                app.Do("tap \"Advanced settings\"");
-                app.WaitFor("label  \"Rita Ranger\"");
+                Until(app, () => app.Resolve<ISettings>().UserName == "ranger@example.com");
 
-                app.Do("tap Close", "tab Scan", "tap Scan", "tap Start");
+                app.Do("tab Scan", "tap Scan", "tap Start");
                 app.WaitFor("ABC1234");
                 Assert.Contains("> notification: Black list mode: The license plate 'ABC1234' is blacklisted!", app.Events);
                 Assert.Contains("> push to boss-push: The license plate 'ABC1234' is blacklisted! Reporter: Rita Ranger", app.Events);

@@ -551,29 +551,42 @@ namespace Evvatra.ViewModels
         private Command saveAndCloseCommand;
         private string lastToken;
         private async Task UpdateUserInfo(bool showErrorMessage, bool initData) {
-            if (string.IsNullOrEmpty(this.settings.Token))
-                return;
+            if (await UpdateUserInfo(this.settings, this.lprService, this.lastToken, showErrorMessage, initData)) {
+                this.firstName = this.settings.FirstName;
+                this.lastName = this.settings.LastName;
+                Device.BeginInvokeOnMainThread(() => {
+                    OnPropertyChanged("UserText");
+                });
+            }
+        }
 
-            AccountInfoViewModel info = await this.lprService.GetAccountInfo(showErrorMessage);
+        /// <summary>
+        /// Fetches the account info and stores changed names (logging lastToken out first when
+        /// initData); initData then loads the online lists. True when the names changed.
+        /// A login from the Settings tab runs it too.
+        /// </summary>
+        internal static async Task<bool> UpdateUserInfo(ISettings settings, IOnlineLprService lprService, string lastToken, bool showErrorMessage, bool initData) {
+            if (string.IsNullOrEmpty(settings.Token))
+                return false;
+
+            bool changed = false;
+            AccountInfoViewModel info = await lprService.GetAccountInfo(showErrorMessage);
             if (info != null) {
-                if (this.settings.FirstName != info.FirstName || this.settings.LastName != info.LastName || this.settings.UserName != info.UserName) {
-                    if (initData && !string.IsNullOrEmpty(this.lastToken)) {
-                        await this.lprService.Logout(this.lastToken);
+                if (settings.FirstName != info.FirstName || settings.LastName != info.LastName || settings.UserName != info.UserName) {
+                    if (initData && !string.IsNullOrEmpty(lastToken)) {
+                        await lprService.Logout(lastToken);
                     }
-                    this.settings.FirstName = info.FirstName;
-                    this.settings.LastName = info.LastName;
-                    this.firstName = info.FirstName;
-                    this.lastName = info.LastName;
-                    this.settings.UserName = info.UserName;
-                    await this.settings.SaveSettings();
-                    Device.BeginInvokeOnMainThread(() => {
-                        OnPropertyChanged("UserText");
-                    });
+                    settings.FirstName = info.FirstName;
+                    settings.LastName = info.LastName;
+                    settings.UserName = info.UserName;
+                    await settings.SaveSettings();
+                    changed = true;
                 }
             }
             if (initData) {
-                await this.lprService.InitOnlineLprData();
+                await lprService.InitOnlineLprData();
             }
+            return changed;
         }
 
         private async Task Logout() {

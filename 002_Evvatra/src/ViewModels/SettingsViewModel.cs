@@ -90,14 +90,13 @@ namespace Evvatra.ViewModels
             get {
                 return loginCommand ?? (loginCommand = new Command(async () =>
                 {
-                    // The current token is remembered before the login view opens, presumably so
-                    // it can be compared with the token after login. Nothing in this class reads
-                    // it.
+                    // The current token is remembered before the login view opens, so a login
+                    // into another account logs it out, as in Advanced settings.
                     lastToken = this._settings.Token;
 
-                    // Only Advanced settings listens for "LoggedIn", so a login from here loads
-                    // the online lists itself.
-                    await this._lprService.ShowLoginView(async () => await this._lprService.InitOnlineLprData());
+                    // Only Advanced settings listens for "LoggedIn", so a login from here stores
+                    // the account's names and loads the online lists itself.
+                    await this._lprService.ShowLoginView(async () => await AdvancedSettingsViewModel.UpdateUserInfo(this._settings, this._lprService, lastToken, true, true));
                 }));
             }
         }
