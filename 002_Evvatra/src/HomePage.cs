@@ -1,4 +1,5 @@
 using Plugin.Geolocator;
+using Plugin.Geolocator.Abstractions;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
@@ -285,8 +286,17 @@ namespace Evvatra
 
 
                                         // Waits up to 10 seconds for a position before the
-                                        // sighting is stored.
-                                        var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
+                                        // sighting is stored. A missing or failed position is
+                                        // replaced by fixed coordinates, as the scanner does.
+                                        Position position;
+                                        try
+                                        {
+                                            position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10)) ?? new Position(52.517558, 13.408334);
+                                        }
+                                        catch (Exception)
+                                        {
+                                            position = new Position(52.517558, 13.408334);
+                                        }
 
 
                                         var plate = this.database.GetItem(filteredPlate);
@@ -756,6 +766,7 @@ namespace Evvatra
             int calcOffset = 0;
 
             int byteOffset = 0;
+            byte[] resultBuffer = new byte[pixelBuffer.Length];
 
             // Skips a border of filterOffset pixels on every side so the kernel never reads
             // outside the buffer. With the 5x5 kernel that border is 2 pixels.
@@ -816,10 +827,10 @@ namespace Evvatra
                         red = 0;
                     }
 
-                    pixelBuffer[byteOffset] = (byte)(blue);
-                    pixelBuffer[byteOffset + 1] = (byte)(green);
-                    pixelBuffer[byteOffset + 2] = (byte)(red);
-                    pixelBuffer[byteOffset + 3] = 255;
+                    resultBuffer[byteOffset] = (byte)(blue);
+                    resultBuffer[byteOffset + 1] = (byte)(green);
+                    resultBuffer[byteOffset + 2] = (byte)(red);
+                    resultBuffer[byteOffset + 3] = 255;
                     sourceBitmap.SetPixel(byteOffset / 4 - sourceBitmap.Width * (byteOffset / 4 / sourceBitmap.Width), byteOffset / 4 / sourceBitmap.Width, new SKColor((byte)red, (byte)green, (byte)blue));
                 }
             }

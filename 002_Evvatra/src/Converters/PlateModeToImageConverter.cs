@@ -13,6 +13,7 @@ namespace Evvatra.Converters
             switch (value is int mode ? (PlateModeType)mode : PlateModeType.None)
             {
                 case PlateModeType.InBlackList:
+                case PlateModeType.InBlackList | PlateModeType.NotInWhiteList:
                     return ImageSource.FromFile("blacklist.png");
                 case PlateModeType.NotInWhiteList:
                     return ImageSource.FromFile("whitelist.png");

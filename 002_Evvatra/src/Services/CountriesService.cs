@@ -112,15 +112,12 @@ namespace Evvatra.Services
                 {
                     Description="Bosnia and Herzegovina",
                     Flag="🇧🇦",
-                    Code="🇧🇦 BE",
+                    Code="🇧🇦 BA",
                     ForbiddenCharecters="DFGIJLQNRSUVWZ",
                     PlateFormats = new List<PlateFormat>
                     {
                     new PlateFormat
                         {
-                            // The code for this entry repeats "BE", which is also Belgium's code,
-                            // so anything that looks up a country by Code cannot tell the two
-                            // apart.
                             Regex = @"([ABCEHKMOPTJXY]{1,1}\d\d[ABCEHKMOPTJXY]{1,1}\d\d\d)|(\d\d\d[ABCEHKMOPTJXY]{1,1}\d\d\d)|(TA\d\d\d\d\d\d)|(TT\d\d\d\d\d\d)|(EUPM\d\d\d\d)|(UNPF\d\d\d\d\d)"
                         }
                     }
@@ -384,11 +381,9 @@ namespace Evvatra.Services
                     {
                     new PlateFormat
                         {
-                            // The letter class here holds Greek capitals, not Latin ones, so text
-                            // the OCR returns in Latin look-alikes such as "ABE1234" does not
-                            // match this pattern. The ForbiddenCharecters list for this entry is
-                            // given in Latin letters and is not tied to this class.
-                            Regex=@"[ΑΒΕΖΗΙΚΜΝΟΡΤΥΧ]{3,3}\d\d\d\d"
+                            // The letter class holds the Latin look-alikes of the Greek capitals
+                            // used on plates, as the OCR returns them: "ABE1234".
+                            Regex=@"[ABEZHIKMNOPTYX]{3,3}\d\d\d\d"
                         }
                     }
                 },
@@ -709,11 +704,10 @@ namespace Evvatra.Services
             {
             new PlateFormat
         {
-                    // The first alternative starts with one letter from a single-letter group that
-                    // includes S, while the series letters after the digits come from a set
-                    // without S. Both alternatives use Latin letters only, so Cyrillic text from
-                    // OCR will not match unless it is mapped to Latin first.
-                    Regex=@"((A|B|E|K|M|H|O|P|S|T|Y|X)[\d]{3,3}[ABEKMHOPCTYX]{2,2}[\d]{2,3})|([ABEKMHOPCTYX]{2,2}[\d]{6,7})"
+                    // The first alternative starts with one letter from the same set as the
+                    // series letters after the digits. Both alternatives use Latin letters only, so
+                    // Cyrillic text from OCR will not match unless it is mapped to Latin first.
+                    Regex=@"((A|B|E|K|M|H|O|P|C|T|Y|X)[\d]{3,3}[ABEKMHOPCTYX]{2,2}[\d]{2,3})|([ABEKMHOPCTYX]{2,2}[\d]{6,7})"
         }
         }
                 },

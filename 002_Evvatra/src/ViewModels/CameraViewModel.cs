@@ -254,8 +254,8 @@ namespace Evvatra.ViewModels
                                            return true;
                                        });
 
-                               // Awaited so the command stays busy until the scan loop ends. Any
-                               // exception is swallowed by the empty catch.
+                               // Awaited so the command stays busy until the scan loop ends. An
+                               // exception ends scanning and shows Start again.
                                await StartLPR();
                            }
                            else
@@ -268,6 +268,8 @@ namespace Evvatra.ViewModels
                        }
                        catch
                        {
+                           isStarted = false;
+                           CommandText = "Start";
                        }
                    });
                 }
@@ -476,7 +478,7 @@ namespace Evvatra.ViewModels
                                         var croppedPixelPtr = mlBitmap.GetPixels(out IntPtr croppedLength);
                                         using (var croppedImage = SKImage.FromPixels(mlBitmap.Info, croppedPixelPtr, mlBitmap.Width * mlBitmap.BytesPerPixel))
                                         {
-                                            var croppedImageData = croppedImage.Encode(SKEncodedImageFormat.Jpeg, 100);
+                                            using var croppedImageData = croppedImage.Encode(SKEncodedImageFormat.Jpeg, 100);
 
                                             if (fullPhotoData != null)
                                             {
@@ -485,7 +487,7 @@ namespace Evvatra.ViewModels
                                                     var fullPhotoPtr = fullPhotoBitmap.GetPixels(out IntPtr fullPhotoLength);
                                                     using (var fullPhotoImg = SKImage.FromPixels(fullPhotoBitmap.Info, fullPhotoPtr, fullPhotoBitmap.Width * fullPhotoBitmap.BytesPerPixel))
                                                     {
-                                                        var fullPhotoImagaData = fullPhotoImg.Encode(SKEncodedImageFormat.Jpeg, 100);
+                                                        using var fullPhotoImagaData = fullPhotoImg.Encode(SKEncodedImageFormat.Jpeg, 100);
 
                                                         await SaveToDatabase(plate, croppedImageData, fullPhotoImagaData, cameraService);
 
@@ -529,7 +531,7 @@ namespace Evvatra.ViewModels
                                         var croppedPixelPtr = mlBitmap.GetPixels(out IntPtr croppedLength);
                                         using (var croppedImage = SKImage.FromPixels(mlBitmap.Info, croppedPixelPtr, mlBitmap.Width * mlBitmap.BytesPerPixel))
                                         {
-                                            var croppedImageData = croppedImage.Encode(SKEncodedImageFormat.Jpeg, 100);
+                                            using var croppedImageData = croppedImage.Encode(SKEncodedImageFormat.Jpeg, 100);
 
                                             await SaveToDatabase("Not recognized", croppedImageData, null, cameraService);
                                         }
@@ -624,8 +626,9 @@ namespace Evvatra.ViewModels
             var mlPixelPtr = mlBitmap.GetPixels(out IntPtr mlLength);
             using (var img = SKImage.FromPixels(mlBitmap.Info, mlPixelPtr, mlBitmap.Width * mlBitmap.BytesPerPixel))
             {
-                var data = img.Encode(SKEncodedImageFormat.Jpeg, 100);
-                var output = await getMLText.Invoke(data.AsStream());
+                using var data = img.Encode(SKEncodedImageFormat.Jpeg, 100);
+                using var stream = data.AsStream();
+                var output = await getMLText.Invoke(stream);
 
                 var plate = output;
 
@@ -644,10 +647,10 @@ namespace Evvatra.ViewModels
                         var formatedText = Regex.Match(plate, format.Regex).Value;
                         return new PlateResult { Plate = formatedText, IsMatch = true };
                     }
-                    else if (ShouldSaveEverything)
+                    else
                     {
-                        // A non-matching result carries the cleaned text only when save-everything
-                        // is on. Otherwise the text is discarded as empty.
+                        // A non-matching result carries the cleaned text, so the colour pass can
+                        // tell it from no text at all.
                         return new PlateResult { Plate = plate, IsMatch = false };
                     }
                 }
@@ -774,8 +777,7 @@ namespace Evvatra.ViewModels
                 {
                     #region Online LPR
                     // The blacklist check runs first and the whitelist check second. A plate that
-                    // hits both ends with PlateMode set to NotWhitelisted, because that assignment
-                    // replaces the Wanted flag.
+                    // hits both keeps both flags: Wanted and NotWhitelisted.
                     if (lprHelper.IsInBlacklist(plate))
                     {
                         location.PlateMode = location.PlateMode != Mode.Normal ? location.PlateMode | Mode.Wanted : Mode.Wanted;
@@ -795,7 +797,7 @@ namespace Evvatra.ViewModels
 
                     if (lprHelper.IsNotInWhitelist(plate))
                     {
-                        location.PlateMode = Mode.NotWhitelisted;
+                        location.PlateMode = location.PlateMode != Mode.Normal ? location.PlateMode | Mode.NotWhitelisted : Mode.NotWhitelisted;
 
                         if (lprHelper.IsLoggedIn)
                         {
@@ -881,11 +883,11 @@ namespace Evvatra.ViewModels
 
                             var json = JsonConvert.SerializeObject(myobj);
                             var authHeader = System.Text.Encoding.UTF8.GetBytes("<username>:<password>");
-                            var request = new HttpRequestMessage(HttpMethod.Post, Environment.GetEnvironmentVariable("EVVATRA_MAIL_URL") ?? "https://mail-relay.example/lpr/lprmail.php") { Content = new StringContent(json, Encoding.UTF8, "application/json") };
+                            using var request = new HttpRequestMessage(HttpMethod.Post, Environment.GetEnvironmentVariable("EVVATRA_MAIL_URL") ?? "https://mail-relay.example/lpr/lprmail.php") { Content = new StringContent(json, Encoding.UTF8, "application/json") };
                             request.Headers.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(authHeader));
                             // ConfigureAwait(false) lets the continuation run off the captured
                             // context. No UI is touched after these posts.
-                            await httpClient.SendAsync(request).ConfigureAwait(false);
+                            using var response = await httpClient.SendAsync(request).ConfigureAwait(false);
                         }
 
                         if (settings.WebMode && !string.IsNullOrEmpty(settings.Web))
@@ -901,7 +903,7 @@ namespace Evvatra.ViewModels
                             };
 
                             var json = JsonConvert.SerializeObject(myobj);
-                            await httpClient.PostAsync(settings.Web, new StringContent(json, Encoding.UTF8, "application/json")).ConfigureAwait(false);
+                            using var response = await httpClient.PostAsync(settings.Web, new StringContent(json, Encoding.UTF8, "application/json")).ConfigureAwait(false);
                         }
 
 

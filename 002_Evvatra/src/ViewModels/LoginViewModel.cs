@@ -53,6 +53,10 @@ namespace Evvatra.ViewModels
                         succeeded = await service.Login(UserName, Password, settings.DeviceId, settings.PushId);
 
                     }
+                    catch (Exception)
+                    {
+                        _ = dialogMessage.DisplayAlertAsync("Error", "The login failed. Try again later.", false);
+                    }
                     finally
                     {
                         IsInitializing = false;

@@ -161,6 +161,7 @@ namespace Evvatra.ViewModels
                 switch (Mode)
                 {
                     case PlateModeType.InBlackList:
+                    case PlateModeType.InBlackList | PlateModeType.NotInWhiteList:
                         return "In black list";
                     case PlateModeType.NotInWhiteList:
                         return "Not in white list";
