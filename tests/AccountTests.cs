@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Xunit;
 using Evvatra.Data;
 using Evvatra.Host;
@@ -120,6 +121,30 @@ namespace Evvatra.Tests
                 app.WaitFor("ALERT \"Error\"");
                 Until(app, () => app.Resolve<PlateDatabase>().GetLprFile(LprPurposeType.Blacklist).Content == null);
                 Assert.False(app.Resolve<IOnlineLprHelper>().IsInBlacklist("ABC1234"));
+            }
+        }
+
+        [Fact]
+        public async Task ALoginAnsweredWithAPageThatIsNotTheServicesIsToldAsAFailure()
+        {
+            // A sign-in page between the app and the service answers every request with HTML.
+            var portal = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            portal.Run(context => context.Response.WriteAsync("<html><body>Sign in to the Wi-Fi</body></html>"));
+            await portal.StartAsync();
+            Environment.SetEnvironmentVariable("EVVATRA_SERVICE_URL", portal.Urls.First() + "/Service/api");
+            try
+            {
+                using (var app = new TestApp())
+                {
+                    app.Do("tab Settings", "tap \"Log in\"");
+                    LogIn(app);
+                    Assert.Contains("== Login", app.WaitFor("ALERT \"Error\" \"The login failed."));
+                    Assert.DoesNotContain(app.Events, e => e.StartsWith("> error"));
+                }
+            }
+            finally
+            {
+                await portal.DisposeAsync();
             }
         }
 

@@ -49,24 +49,27 @@ namespace Evvatra.Tests
         [Fact]
         public void ListsMarkEachStoredSightingWantedNotWhitelistedOrNormal()
         {
-            using (var app = Start(TestApp.NewFolder(), TestApp.Frames("ABC1234", "XYZ5678", "DEF4321")))
+            using (var app = Start(TestApp.NewFolder(), TestApp.Frames("ABC1234", "XYZ5678", "DEF4321", "GHI9012")))
             {
                 app.Do("tab Settings", "tap \"Advanced settings\"");
                 Buy(app, "Enable black list mode");
-                app.Do("type \"Enter or paste\" abc 1234");
+                app.Do("type \"Enter or paste\" abc 1234, GHI9012");
                 Buy(app, "Enable white list mode");
                 app.Do("type \"Enter or paste\" XYZ5678, ABC1234", "tap Close");
-                Scan(app, "DEF4321");
+                Scan(app, "GHI9012");
 
                 Assert.Equal(OcrRenderView.Mode.Wanted, StoredMode(app, "ABC1234"));
                 Assert.Equal(OcrRenderView.Mode.Normal, StoredMode(app, "XYZ5678"));
                 Assert.Equal(OcrRenderView.Mode.NotWhitelisted, StoredMode(app, "DEF4321"));
+                Assert.Equal(OcrRenderView.Mode.Wanted | OcrRenderView.Mode.NotWhitelisted, StoredMode(app, "GHI9012"));
                 Assert.Equal(new[]
                 {
                     "> notification: Black list mode: The license plate 'ABC1234' is blacklisted!",
                     "> notification: White list mode: The license plate 'DEF4321' is not whitelisted!",
+                    "> notification: Black list mode: The license plate 'GHI9012' is blacklisted!",
+                    "> notification: White list mode: The license plate 'GHI9012' is not whitelisted!",
                 }, app.Events.Where(e => e.StartsWith("> notification")));
-                Assert.Equal(2, app.Events.Count(e => e == "> sound: sound.mp3"));
+                Assert.Equal(4, app.Events.Count(e => e == "> sound: sound.mp3"));
                 Assert.Single(app.Events, "> sound: scan");
             }
         }
@@ -133,6 +136,17 @@ namespace Evvatra.Tests
                 Assert.Equal("ABC1234", Assert.Single(app.Resolve<PlateDatabase>().GetItems()).Value);
                 Assert.Equal(new[] { "> result: ABC1234" }, app.Events.Where(e => e.StartsWith("> result")));
                 Assert.DoesNotContain(app.Events, e => e.StartsWith("> clipboard"));
+            }
+
+            // A calling app that asked for an XML file gets one that an XML reader loads.
+            using (var app = Start(data, TestApp.Frames("DEF4321"), "file"))
+            {
+                app.Do("tap Scan");
+                for (int i = 0; i < 30 && !app.Events.Any(e => e.StartsWith("> file: ")); i++)
+                    app.Do("wait 1");
+                var file = app.Events.First(e => e.StartsWith("> file: ")).Substring("> file: ".Length);
+                Assert.Equal("DEF4321", System.Xml.Linq.XDocument.Load(file).Root.Element("plate").Value);
+                app.Do("tap Stop", "tap Close");
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using SkiaSharp;
 using Xunit;
 using Evvatra.Data;
 using Evvatra.Host;
@@ -62,6 +64,38 @@ namespace Evvatra.Tests
                 app.Do("tap Stop", "tap Close");
                 Assert.Equal("BAB1234", Assert.Single(app.Resolve<PlateDatabase>().GetItems()).Value);
                 Assert.DoesNotContain(app.Events, e => e.StartsWith("> clipboard"));
+            }
+        }
+
+        [Fact]
+        public void RussianPlatesMayStartWithCHighAccuracyReadsAMarkedPlateAndGreekPlatesAreReadInLatinLetters()
+        {
+            var data = TestApp.NewFolder();
+            var frames = TestApp.Frames("C 123 AB 77");
+            // A faint mark between digits and letters: the colour pass reads "A123KBC77", the black-and-white passes the plate.
+            using (var bitmap = new SKBitmap(480, 160))
+            using (var canvas = new SKCanvas(bitmap))
+            using (var paint = new SKPaint { TextSize = 64, IsAntialias = true, Typeface = SKTypeface.FromFamilyName("DejaVu Sans", SKFontStyle.Bold) })
+            {
+                canvas.Clear(SKColors.White);
+                canvas.DrawText("A 123", 20, 100, paint);
+                canvas.DrawText("BC 77", 265, 100, paint);
+                paint.Color = new SKColor(150, 150, 150);
+                canvas.DrawText("K", 215, 100, paint);
+                File.WriteAllBytes(Path.Combine(frames, "01.png"), bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
+            }
+            using (var app = Start(data, frames))
+            {
+                app.Do("tab Settings", "pick \"United States\" Russia", "toggle \"High accuracy\"", "tab Scan", "tap Scan", "tap Start");
+                app.WaitFor("A123BC77");
+                app.Do("tap Stop", "tap Close");
+            }
+            using (var app = Start(data, TestApp.Frames("ABE 1234")))
+            {
+                app.Do("tab Settings", "pick Russia Greece", "tab Scan", "tap Scan", "tap Start");
+                app.WaitFor("ABE1234");
+                app.Do("tap Stop", "tap Close");
+                Assert.Equal(new[] { "A123BC77", "ABE1234", "C123AB77" }, app.Resolve<PlateDatabase>().GetItems().Select(p => p.Value).OrderBy(v => v));
             }
         }
 
