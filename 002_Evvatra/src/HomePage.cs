@@ -231,7 +231,7 @@ namespace Evvatra
 
                 await Task.Run(async () =>
                 {
-                    byte[] croppedFrame = cameraService.GetOriginalCroppedFrame().Item1;
+                    byte[] croppedFrame = cameraService.GetOriginalCroppedFrame()?.Item1;
 
                     if (croppedFrame != null)
                     {
