@@ -38,6 +38,7 @@ namespace Evvatra.ViewModels
         private string carNumberText;
         private string countryCodeText;
         private bool isStarted = false;
+        private int scanRun;
         private const string NumberRegex = "[A-Z]{1,2}\\d\\d\\d\\d[A-Z]{2,2}";
         private Command startScanCommand;
         private Command scanVideoCommand;
@@ -237,12 +238,13 @@ namespace Evvatra.ViewModels
                             if (isStarted)
                            {
                                CommandText = "Stop";
+                               var run = ++scanRun;
 
                                Device.StartTimer(TimeSpan.FromSeconds(1),
                                        () => {
                                            // Returning false from the StartTimer callback ends the
-                                           // timer once scanning stops.
-                                           if (!isStarted)
+                                           // timer once scanning stops or a newer run starts.
+                                           if (!isStarted || run != scanRun)
                                                return false;
 
                                            timer = timer.Add(TimeSpan.FromSeconds(1));
@@ -336,6 +338,9 @@ namespace Evvatra.ViewModels
 
         private async Task StartLPR()
         {
+            // Read before the first await: the run this loop belongs to.
+            var run = scanRun;
+
             #region LocationManager code
             try
             {
@@ -378,8 +383,8 @@ namespace Evvatra.ViewModels
 
             // The loop runs once per frame and awaits each Task.Run, so frames are processed
             // strictly one after another. isStarted is checked only between frames, so a stop
-            // request takes effect once the current frame finishes.
-            while (isStarted)
+            // request, or a newer run started meanwhile, takes effect once the current frame finishes.
+            while (isStarted && run == scanRun)
             {
                 await Task.Run(async () =>
                 {
@@ -546,6 +551,10 @@ namespace Evvatra.ViewModels
                 }
                 );
             }
+
+            // A newer run keeps the location listening that it started.
+            if (run != scanRun)
+                return;
 
             #region LocationManager code
             try
