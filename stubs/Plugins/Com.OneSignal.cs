@@ -11,7 +11,7 @@ using Stubs;
 
 namespace Com.OneSignal.Abstractions
 {
-    public static class IOSOSSettings
+    public static class IOSSettings
     {
         public const string kOSSettingsKeyAutoPrompt = "kOSSettingsKeyAutoPrompt";
         public const string kOSSettingsKeyInAppLaunchURL = "kOSSettingsKeyInAppLaunchURL";

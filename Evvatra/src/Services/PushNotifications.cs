@@ -22,8 +22,8 @@ namespace Evvatra.Services
             OneSignal.Current
                 .StartInit(appId)
                 .Settings(new Dictionary<string, bool>() {
-                  { IOSOSSettings.kOSSettingsKeyAutoPrompt, false},
-                  {IOSOSSettings.kOSSettingsKeyInAppLaunchURL, true }})
+                  { IOSSettings.kOSSettingsKeyAutoPrompt, false},
+                  {IOSSettings.kOSSettingsKeyInAppLaunchURL, true }})
                 .InFocusDisplaying(OSInFocusDisplayOption.None)
                 .HandleNotificationReceived(async (notification) =>
                 {
