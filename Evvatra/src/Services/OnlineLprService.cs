@@ -293,9 +293,9 @@ namespace Evvatra.Services
 		{
 			string pushId = await GetAdminPushId(purposeType, false, false, false);
 			var fileInfo = await GetFileInfo(purposeType, false, false, false);
-			var oldBlacklistFile = GetLprFile(purposeType);
+			var oldFile = GetLprFile(purposeType);
 
-			if (DifferentFileVersions(oldBlacklistFile, fileInfo))
+			if (DifferentFileVersions(oldFile, fileInfo))
 			{
 				var fileContent = await DownloadFile(purposeType, false, false, false);
 				database.SaveLprFile(purposeType, pushId, fileContent, fileInfo);
@@ -313,11 +313,11 @@ namespace Evvatra.Services
 			}
 		}
 
-		private bool DifferentFileVersions(LpFileModel oldBlacklistFile, FileInfoViewModel blacklistFileInfo)
+		private bool DifferentFileVersions(LpFileModel oldFile, FileInfoViewModel fileInfo)
 		{			
-			if (blacklistFileInfo == null)
+			if (fileInfo == null)
 			{
-				if (oldBlacklistFile != null && oldBlacklistFile.DateUtc.HasValue)
+				if (oldFile != null && oldFile.DateUtc.HasValue)
 				{
 					return true;
 				}
@@ -325,12 +325,12 @@ namespace Evvatra.Services
 				return false;
 			}
 
-			if (oldBlacklistFile == null || !oldBlacklistFile.DateUtc.HasValue)
+			if (oldFile == null || !oldFile.DateUtc.HasValue)
 			{
 				return true;
 			}
 
-			return oldBlacklistFile.DateUtc.Value != blacklistFileInfo.DateUtc;			
+			return oldFile.DateUtc.Value != fileInfo.DateUtc;			
 		}
 	}
 }

@@ -78,9 +78,9 @@ namespace Evvatra.ViewModels
                 // Commands are created lazily on first access and then reused, so every binding
                 // receives the same instance.
                 return navigateCommand ??
-                        (navigateCommand = new Command<ItemTappedEventArgs>(async positionViewModel =>
+                        (navigateCommand = new Command<ItemTappedEventArgs>(async args =>
                 {
-                    var vm = positionViewModel.Item as PositionViewModel;
+                    var vm = args.Item as PositionViewModel;
                     await SelectPlate(vm);
                 }));
             }
