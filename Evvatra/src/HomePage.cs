@@ -240,7 +240,7 @@ namespace Evvatra
                             // Clears the stored frame once it has been decoded into skBitmap.
                             cameraService.ClearCroppedFrame();
 
-                            var pixelsAddr = skBitmap.GetPixels(out IntPtr addrr);
+                            var pixelsAddr = skBitmap.GetPixels(out IntPtr length);
 
                             // The row stride is Width * BytesPerPixel, which assumes rows without
                             // padding.
@@ -390,11 +390,10 @@ namespace Evvatra
             return Task.Run(async () =>
             {
                 SKBitmap bitmap = SKBitmap.Decode(buffer);
-                int thres = threshold;
 
-                // Colours come sorted by ascending brightness, so the first thres entries are the
+                // Colours come sorted by ascending brightness, so the first threshold entries are the
                 // darkest. Those are painted black and all others white.
-                var newColors = colors.Take(thres).Select(c => c.Key).ToDictionary(cd => cd);
+                var newColors = colors.Take(threshold).Select(c => c.Key).ToDictionary(cd => cd);
 
                 // Same centred 320x240 crop as in ProcessWithOCRBlackAndWhite.
                 double x = (_takenImage.Width / 2) - 160;
@@ -431,26 +430,22 @@ namespace Evvatra
                 }
 
 
-                SKBitmap finalResult = newBitmap;
-
-                var pixelsAddr = finalResult.GetPixels(out IntPtr addr);
+                var pixelsAddr = newBitmap.GetPixels(out IntPtr length);
 
                 MemoryStream ms = new MemoryStream();
 
-                using (SKImage img = SKImage.FromPixels(finalResult.Info, pixelsAddr, finalResult.Width * finalResult.BytesPerPixel))
+                using (SKImage img = SKImage.FromPixels(newBitmap.Info, pixelsAddr, newBitmap.Width * newBitmap.BytesPerPixel))
                 {
                     img.Encode(SKEncodedImageFormat.Png, 100).SaveTo(ms);
                 }
 
 
 
-                byte[] ms2;
-
-                ms2 = new byte[ms.Length];
+                var pngBytes = new byte[ms.Length];
                 ms.Position = 0;
-                ms.Read(ms2, 0, (int)ms.Length);
+                ms.Read(pngBytes, 0, (int)ms.Length);
 
-                // Rewinds after the copy so the image source reads the PNG from the start. ms2
+                // Rewinds after the copy so the image source reads the PNG from the start. pngBytes
                 // holds an independent copy for Tesseract.
                 ms.Position = 0;
 
@@ -466,7 +461,7 @@ namespace Evvatra
                 tesseractApi.SetWhitelist("ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890");
                 
 
-                var result = await tesseractApi.SetImage(ms2);
+                var result = await tesseractApi.SetImage(pngBytes);
                 if (result)
                 {
                     string replacedText = tesseractApi.Text.Replace(" ", "");
@@ -478,7 +473,6 @@ namespace Evvatra
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             _recognizedTextLabel.Text = tesseractApi.Text;
-                            this._recognizedTextLabel.Text = this._recognizedTextLabel.Text;
                         });
                         return true;
                     }
@@ -541,24 +535,20 @@ namespace Evvatra
                     }
                 }
 
-                SKBitmap finalResult = newBitmap;
-
-                var pixelsAddr = finalResult.GetPixels(out IntPtr addr);
+                var pixelsAddr = newBitmap.GetPixels(out IntPtr length);
 
                 MemoryStream ms = new MemoryStream();
 
-                using (SKImage img = SKImage.FromPixels(finalResult.Info, pixelsAddr, finalResult.Width * finalResult.BytesPerPixel))
+                using (SKImage img = SKImage.FromPixels(newBitmap.Info, pixelsAddr, newBitmap.Width * newBitmap.BytesPerPixel))
                 {
                     img.Encode(SKEncodedImageFormat.Png, 100).SaveTo(ms);
                 }
 
-                byte[] ms22;
-
-                ms22 = new byte[ms.Length];
+                var pngBytes = new byte[ms.Length];
                 ms.Position = 0;
-                ms.Read(ms22, 0, (int)ms.Length);
+                ms.Read(pngBytes, 0, (int)ms.Length);
 
-                // Rewinds after the copy so the image source reads the PNG from the start. ms22
+                // Rewinds after the copy so the image source reads the PNG from the start. pngBytes
                 // holds an independent copy for Tesseract.
                 ms.Position = 0;
 
@@ -571,7 +561,7 @@ namespace Evvatra
                 tesseractApi.SetBlacklist("`~!@#$%^&*()_-+=}{<>,./?:;'\"\\|");
                 tesseractApi.SetWhitelist("ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890");
 
-                var result = await tesseractApi.SetImage(ms22);
+                var result = await tesseractApi.SetImage(pngBytes);
                 if (result)
                 {
                     string replacedText = tesseractApi.Text.Replace(" ", "");
@@ -581,7 +571,6 @@ namespace Evvatra
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             _recognizedTextLabel.Text = tesseractApi.Text;
-                            this._recognizedTextLabel.Text = this._recognizedTextLabel.Text;
                         });
                         return true;
                     }
@@ -788,9 +777,9 @@ namespace Evvatra
                         {
                             calcOffset = byteOffset + (filterX * 4) + (filterY * sourceBitmap.RowBytes);
 
-                            blue += (double)(pixelBuffer[calcOffset]) * filterMatrix[filterY + filterOffset, filterX + filterOffset];
-                            green += (double)(pixelBuffer[calcOffset + 1]) * filterMatrix[filterY + filterOffset, filterX + filterOffset];
-                            red += (double)(pixelBuffer[calcOffset + 2]) * filterMatrix[filterY + filterOffset, filterX + filterOffset];
+                            blue += pixelBuffer[calcOffset] * filterMatrix[filterY + filterOffset, filterX + filterOffset];
+                            green += pixelBuffer[calcOffset + 1] * filterMatrix[filterY + filterOffset, filterX + filterOffset];
+                            red += pixelBuffer[calcOffset + 2] * filterMatrix[filterY + filterOffset, filterX + filterOffset];
                         }
                     }
 
@@ -854,9 +843,7 @@ namespace Evvatra
                 DefaultCamera = CameraDevice.Rear
             };
 
-            var photo = await device.MediaPicker.SelectPhotoAsync(camOptions);
-
-            return photo;
+            return await device.MediaPicker.SelectPhotoAsync(camOptions);
         }
 
 
