@@ -516,7 +516,7 @@ namespace Evvatra.ViewModels
 
                                             await SaveToDatabase(plate, croppedImageData, null, cameraService);
 
-                                            if (Resolver.IsRegistered<ICallbackService>() && Resolver.IsRegistered<ICallbackService>() && !Resolver.Resolve<ICallbackService>().IsXML && !Resolver.Resolve<ICallbackService>().IsFileXML)
+                                            if (Resolver.IsRegistered<ICallbackService>() && !Resolver.Resolve<ICallbackService>().IsXML && !Resolver.Resolve<ICallbackService>().IsFileXML)
                                             {
                                                 isStarted = false;
                                                 Resolver.Resolve<ICallbackService>().ReturnResult(plate);
@@ -637,9 +637,7 @@ namespace Evvatra.ViewModels
             {
                 using var data = img.Encode(SKEncodedImageFormat.Jpeg, 100);
                 using var stream = data.AsStream();
-                var output = await getMLText.Invoke(stream);
-
-                var plate = output;
+                var plate = await getMLText.Invoke(stream);
 
                 if (!String.IsNullOrEmpty(plate))
                 {
@@ -699,9 +697,6 @@ namespace Evvatra.ViewModels
             catch (Exception)
             {
             }
-
-            if (position == null)
-                return null;
 
             return position;
         }

@@ -37,8 +37,7 @@ namespace Evvatra.ViewModels
                 return loginCommand ??
                         (loginCommand = new Command(async () =>
                 {
-                    var validationResult = await Validate();
-                    if (!validationResult)
+                    if (!await Validate())
                         return;
 
                     // The busy indicator is cleared in finally, so an exception from Login does

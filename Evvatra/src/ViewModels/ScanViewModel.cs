@@ -69,7 +69,7 @@ namespace Evvatra.ViewModels
         async System.Threading.Tasks.Task<CameraViewModel> OpenScanner()
         {
             var viewModel = Resolver.Resolve<CameraViewModel>();
-            Page page = Device.RuntimePlatform == Device.iOS ? (Page)new CameraViewiOS() : new CameraView();
+            Page page = Device.RuntimePlatform == Device.iOS ? new CameraViewiOS() : new CameraView();
             page.BindingContext = viewModel;
             await navigation.PushModalAsync(page, new NavigationPage(page));
             return viewModel;
