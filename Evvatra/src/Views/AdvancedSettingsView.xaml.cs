@@ -22,25 +22,25 @@ namespace Evvatra.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            Handle_Tapped(lbBlack);
-            Handle_Tapped(lbWhite);
-            Handle_Tapped(lbWeb);
-            Handle_Tapped(lbEmail);
-            Handle_Tapped(lbStreaming);
-            Handle_Tapped(lbZoom);
-            Handle_Tapped(lbLand);
+            ResetTooltip(lbBlack);
+            ResetTooltip(lbWhite);
+            ResetTooltip(lbWeb);
+            ResetTooltip(lbEmail);
+            ResetTooltip(lbStreaming);
+            ResetTooltip(lbZoom);
+            ResetTooltip(lbLand);
         }
 
         /// <summary>
         /// Switching the flag off and back on re-applies the tooltip effect; views whose tooltip is
         /// already off are left alone.
         /// </summary>
-        void Handle_Tapped(View s)
+        void ResetTooltip(View view)
         {
-            if (TooltipEffect.GetHasTooltip(s))
+            if (TooltipEffect.GetHasTooltip(view))
             {
-                TooltipEffect.SetHasTooltip(s, false);
-                TooltipEffect.SetHasTooltip(s, true);
+                TooltipEffect.SetHasTooltip(view, false);
+                TooltipEffect.SetHasTooltip(view, true);
             }
         }
 
